@@ -1,0 +1,107 @@
+// The start: the host's part that Unity's player does. It sets the save folder, loads the
+// GamePlay scene, and runs frames and input as typed commands ask.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+using UnityEngine.UI;
+
+public static class Program
+{
+    public const string Help = "commands: wait S | down X Y | move X Y | up | tap X Y | key space | click PATH [K] | pause | resume | show | quit";
+
+    public static int Main(string[] args)
+    {
+        string saveDir = args.Length > 0 ? args[0]
+            : Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "GameSave");
+        Start(saveDir);
+        Console.WriteLine(Help);
+        string line;
+        while ((line = Console.ReadLine()) != null)
+        {
+            string reply = Run(line);
+            if (reply == null) break;
+            if (reply.Length > 0) Console.WriteLine(reply);
+        }
+        return 0;
+    }
+
+    // Launches the game with its save under saveDir.
+    public static void Start(string saveDir)
+    {
+        Directory.CreateDirectory(saveDir);
+        Application.persistentDataPath = saveDir;
+        GamePlayScene.Load();
+    }
+
+    // Runs one command; returns what it prints, or null for quit.
+    public static string Run(string line)
+    {
+        string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        if (words.Length == 0) return "";
+        float Arg(int i) => float.Parse(words[i], CultureInfo.InvariantCulture);
+        switch (words[0])
+        {
+            case "wait": EngineLoop.Run(Arg(1)); return "";
+            case "down": Input.Press(Arg(1), Arg(2)); break;
+            case "move": Input.Move(Arg(1), Arg(2)); break;
+            case "up": Input.Release(); break;
+            case "tap":
+                Input.Press(Arg(1), Arg(2));
+                EngineLoop.Frame();
+                Input.Release();
+                break;
+            case "key" when words.Length > 1 && words[1] == "space": Input.PressKey(KeyCode.Space); break;
+            case "click": return Click(words.Length > 1 ? words[1] : "", words.Length > 2 ? int.Parse(words[2]) : 1);
+            case "pause": EngineLoop.Broadcast("OnApplicationPause", true); return "";
+            case "resume": EngineLoop.Broadcast("OnApplicationPause", false); return "";
+            case "show": return Show();
+            case "quit": EngineLoop.Broadcast("OnApplicationQuit"); return null;
+            default: return Help;
+        }
+        EngineLoop.Frame();
+        return "";
+    }
+
+    public static string PathOf(Transform t) => t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+
+    static IEnumerable<T> Active<T>() where T : Component =>
+        EngineLoop.AllGameObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<T>());
+
+    static string Click(string path, int k)
+    {
+        var buttons = Active<Button>().Where(b => b.enabled && b.interactable && ("/" + PathOf(b.transform)).EndsWith("/" + path)).ToList();
+        if (k < 1 || buttons.Count < k) return "no button " + path + (k > 1 ? " " + k : "");
+        try { buttons[k - 1].onClick.Invoke(); }
+        catch (Exception e) { Debug.LogException(e); }
+        EngineLoop.Frame();
+        return "";
+    }
+
+    static string OffScreen(Component c)
+    {
+        Vector3 p = Camera.main.WorldToScreenPoint(c.transform.position);
+        return p.x < 0 || p.x > Screen.width || p.y < 0 || p.y > Screen.height ? " (off screen)" : "";
+    }
+
+    // The screen in words: texts, clickable buttons, balls, coins and the GUI labels.
+    public static string Show()
+    {
+        var sb = new StringBuilder();
+        foreach (var t in Active<Text>().Where(t => t.enabled && t.text.Length > 0))
+            sb.AppendLine("text " + PathOf(t.transform) + OffScreen(t) + ": " + t.text);
+        foreach (var b in Active<Button>().Where(b => b.enabled && b.interactable))
+            sb.AppendLine("button " + PathOf(b.transform) + OffScreen(b));
+        foreach (var b in Active<Ball>())
+            sb.AppendLine("ball " + b.transform.position + " size " + b.size + " life " + b.Life);
+        foreach (var c in Active<DropCoin>())
+            sb.AppendLine("coin " + c.transform.position + " value " + c.CoinNum);
+        foreach (var label in GUI.labels)
+            sb.AppendLine("label " + label);
+        sb.Append("time scale " + Time.timeScale.ToString("0.##", CultureInfo.InvariantCulture));
+        return sb.ToString();
+    }
+}

@@ -1,0 +1,122 @@
+// Stand-in for Unity's Transform: a parent and children, local position, rotation and scale. The
+// world position is the parent's plus the local one; scale multiplies down the tree.
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum Space { World, Self }
+
+    public class Transform : Component, IEnumerable
+    {
+        internal Transform parentRef;
+        internal readonly List<Transform> children = new List<Transform>();
+        internal Vector3 localPositionValue;
+        internal Quaternion localRotationValue = Quaternion.identity;
+        internal Vector3 localScaleValue = Vector3.one;
+
+        public Transform parent
+        {
+            get => parentRef;
+            set => SetParent(value, true);
+        }
+
+        public void SetParent(Transform p) => SetParent(p, true);
+        public void SetParent(Transform p, bool worldPositionStays)
+        {
+            Vector3 world = position;
+            bool wasActive = gameObjectRef.activeInHierarchy;
+            if (parentRef != null) parentRef.children.Remove(this);
+            else EngineLoop.roots.Remove(gameObjectRef);
+            parentRef = p;
+            if (p != null) p.children.Add(this);
+            else EngineLoop.roots.Add(gameObjectRef);
+            if (worldPositionStays) position = world;
+            bool isActive = gameObjectRef.activeInHierarchy;
+            if (!EngineLoop.loading)
+            {
+                if (!wasActive && isActive) EngineLoop.Activate(gameObjectRef);
+                else if (wasActive && !isActive) EngineLoop.Deactivate(gameObjectRef);
+            }
+        }
+
+        public Transform root => parentRef == null ? this : parentRef.root;
+        public int childCount => children.Count;
+        public Transform GetChild(int index) => children[index];
+        public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
+
+        public Transform Find(string path)
+        {
+            Transform current = this;
+            foreach (var part in path.Split('/'))
+            {
+                Transform found = null;
+                foreach (var c in current.children)
+                    if (!c.gameObjectRef.destroyed && c.gameObjectRef.name == part) { found = c; break; }
+                if (found == null) return null;
+                current = found;
+            }
+            return current;
+        }
+
+        public new T GetComponentInChildren<T>()
+        {
+            if (!gameObjectRef.activeInHierarchy) return default;
+            var own = gameObjectRef.GetComponent<T>();
+            if (own != null) return own;
+            foreach (var c in children)
+            {
+                var found = c.GetComponentInChildren<T>();
+                if (found != null) return found;
+            }
+            return default;
+        }
+
+        public new T[] GetComponentsInChildren<T>()
+        {
+            var list = new List<T>();
+            CollectInChildren(list);
+            return list.ToArray();
+        }
+        void CollectInChildren<T>(List<T> list)
+        {
+            if (!gameObjectRef.activeInHierarchy) return;
+            list.AddRange(gameObjectRef.GetComponents<T>());
+            foreach (var c in children) c.CollectInChildren(list);
+        }
+
+        public Vector3 localPosition { get => localPositionValue; set => localPositionValue = value; }
+        public Vector3 position
+        {
+            get => parentRef == null ? localPositionValue : parentRef.position + localPositionValue;
+            set => localPositionValue = parentRef == null ? value : value - parentRef.position;
+        }
+        public Vector3 localScale { get => localScaleValue; set => localScaleValue = value; }
+        public Vector3 lossyScale
+        {
+            get
+            {
+                Vector3 s = localScaleValue;
+                for (var p = parentRef; p != null; p = p.parentRef) s = Vector3.Scale(s, p.localScaleValue);
+                return s;
+            }
+        }
+        public Quaternion localRotation { get => localRotationValue; set => localRotationValue = value; }
+        public Quaternion rotation
+        {
+            get => parentRef == null ? localRotationValue : parentRef.rotation * localRotationValue;
+            set => localRotationValue = parentRef == null ? value : Quaternion.Inverse(parentRef.rotation) * value;
+        }
+        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
+        public Vector3 up => rotation * Vector3.up;
+
+        public void Rotate(Vector3 eulers) => Rotate(eulers, Space.Self);
+        public void Rotate(Vector3 eulers, Space relativeTo)
+        {
+            Quaternion q = Quaternion.Euler(eulers);
+            if (relativeTo == Space.Self) localRotationValue = localRotationValue * q;
+            else rotation = q * rotation;
+        }
+        public void Translate(Vector3 delta) => position += delta;
+    }
+}
