@@ -87,7 +87,7 @@ public static class Program
         return p.x < 0 || p.x > Screen.width || p.y < 0 || p.y > Screen.height ? " (off screen)" : "";
     }
 
-    // The screen in words: texts, clickable buttons, balls, coins and the GUI labels.
+    // The screen in words: texts, clickable buttons, the cannon, balls, coins and the GUI labels.
     public static string Show()
     {
         var sb = new StringBuilder();
@@ -95,6 +95,8 @@ public static class Program
             sb.AppendLine("text " + PathOf(t.transform) + OffScreen(t) + ": " + t.text);
         foreach (var b in Active<Button>().Where(b => b.enabled && b.interactable))
             sb.AppendLine("button " + PathOf(b.transform) + OffScreen(b));
+        foreach (var s in Active<Shooter>())
+            sb.AppendLine("cannon " + s.transform.position);
         foreach (var b in Active<Ball>())
             sb.AppendLine("ball " + b.transform.position + " size " + b.size + " life " + b.Life);
         foreach (var c in Active<DropCoin>())

@@ -141,14 +141,8 @@ namespace UnityEngine.Purchasing.Security
     // is refused.
     public class CrossPlatformValidator
     {
-        readonly byte[] googlePublicKey, appleRootCert;
-        public CrossPlatformValidator(byte[] googlePublicKey, byte[] appleRootCert, string appBundleId)
-        {
-            this.googlePublicKey = googlePublicKey;
-            this.appleRootCert = appleRootCert;
-        }
-        public IPurchaseReceipt[] Validate(string unityIAPReceipt) =>
-            throw new IAPSecurityException("Receipt not validated: no store key (" + googlePublicKey.Length + ", " + appleRootCert.Length + " bytes)");
+        public CrossPlatformValidator(byte[] googlePublicKey, byte[] appleRootCert, string appBundleId) { }
+        public IPurchaseReceipt[] Validate(string unityIAPReceipt) => throw new IAPSecurityException("Receipt not validated: no store key");
     }
 
     // Stand-ins for the tangle classes that Unity IAP generates from the store keys: they hold no key.
