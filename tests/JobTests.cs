@@ -260,6 +260,8 @@ public class JobTests
         Assert.Equal(500, Game.Save.coinNum);
         Assert.Equal(2, Game.Save.chooseSkin);
         Assert.Equal("bg2", Game.Stage.bg.sprite.name);
+        Game.Run(1.1f);
+        Assert.Equal("500", Game.Text("CoinTx"));
         Game.Do("click selectBtn");
         Assert.Equal(0, Game.Save.chooseSkin);
         Game.Do("click SkinPanel/CloseBtn;wait 0.5");
