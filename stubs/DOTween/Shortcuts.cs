@@ -61,7 +61,7 @@ namespace DG.Tweening
                 float amp = fadeOut ? 1f - (float)i / n : 1f;
                 angle += 180f + UnityEngine.Random.Range(-randomness, randomness);
                 float rad = angle * Mathf.Deg2Rad;
-                points[i] = new Vector3(strength.x * Mathf.Cos(rad), strength.y * Mathf.Sin(rad), strength.z * UnityEngine.Random.Range(-1f, 1f)) * amp;
+                points[i] = new Vector3(strength.x * (float)Math.Cos(rad), strength.y * (float)Math.Sin(rad), strength.z * UnityEngine.Random.Range(-1f, 1f)) * amp;
             }
             return Make(t, () => t.position, v => t.position = Snap(v, snapping), strength, duration, (s, e, k) =>
             {

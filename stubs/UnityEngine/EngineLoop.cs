@@ -301,7 +301,7 @@ namespace UnityEngine
         }
     }
 
-    public enum KeyCode { None = 0, Space = 32, Escape = 27 }
+    public enum KeyCode { None = 0, Space = 32 }
 
     // Input is fed by the host: a press, a move, a release and key presses take effect on the
     // next frame.

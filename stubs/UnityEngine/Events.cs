@@ -9,7 +9,6 @@ using System.Reflection;
 namespace UnityEngine.Events
 {
     public delegate void UnityAction();
-    public delegate void UnityAction<T0>(T0 arg0);
 
     [Serializable]
     public class PersistentCall
@@ -26,9 +25,6 @@ namespace UnityEngine.Events
         // What the inspector does when a handler is picked for the event.
         public void AddPersistentListener(Object target, string methodName, object argument = null) =>
             persistentCalls.Add(new PersistentCall { target = target, methodName = methodName, argument = argument });
-        public int GetPersistentEventCount() => persistentCalls.Count;
-        public Object GetPersistentTarget(int index) => persistentCalls[index].target;
-        public string GetPersistentMethodName(int index) => persistentCalls[index].methodName;
 
         protected void InvokePersistent()
         {
@@ -62,8 +58,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction> listeners = new List<UnityAction>();
         public void AddListener(UnityAction call) => listeners.Add(call);
-        public void RemoveListener(UnityAction call) => listeners.Remove(call);
-        public void RemoveAllListeners() => listeners.Clear();
         public void Invoke()
         {
             InvokePersistent();

@@ -12,7 +12,6 @@ namespace UnityEngine
         // Each exception printed by the engine, so the host can tell that a run was clean.
         public static readonly List<Exception> exceptions = new List<Exception>();
         public static void Log(object message) => Console.WriteLine(message);
-        public static void LogWarning(object message) => Console.WriteLine("Warning: " + message);
         public static void LogError(object message) => Console.WriteLine("Error: " + message);
         public static void LogException(Exception e)
         {
@@ -105,6 +104,5 @@ namespace UnityEngine
         public static int GetInt(string key, int defaultValue = 0) => values.TryGetValue(key, out var v) ? Convert.ToInt32(v) : defaultValue;
         public static float GetFloat(string key, float defaultValue = 0f) => values.TryGetValue(key, out var v) ? Convert.ToSingle(v) : defaultValue;
         public static string GetString(string key, string defaultValue = "") => values.TryGetValue(key, out var v) ? Convert.ToString(v) : defaultValue;
-        public static bool HasKey(string key) => values.ContainsKey(key);
     }
 }

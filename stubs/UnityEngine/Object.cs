@@ -54,7 +54,6 @@ namespace UnityEngine
             if (t > 0f) EngineLoop.DestroyLater(obj, t);
             else EngineLoop.QueueDestroy(obj);
         }
-        public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) EngineLoop.DestroyNow(new List<Object> { obj }); }
 
         public static void DontDestroyOnLoad(Object target)
         {
@@ -64,14 +63,6 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Clone(original, null, false);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Cloner.Clone(original, parent, true);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            T clone = (T)Cloner.Clone(original, null, false);
-            Transform t = clone is GameObject g ? g.transform : ((Component)(Object)clone).transform;
-            t.position = position;
-            t.rotation = rotation;
-            return clone;
-        }
         public static Object Instantiate(Object original) => Cloner.Clone(original, null, false);
 
         public static T FindObjectOfType<T>() where T : Object
@@ -151,17 +142,7 @@ namespace UnityEngine
                 if (!c.destroyed && c is T t) list.Add(t);
             return list.ToArray();
         }
-        public T GetComponentInChildren<T>() => transform.GetComponentInChildren<T>();
         public T[] GetComponentsInChildren<T>() => transform.GetComponentsInChildren<T>();
-
-        public void SendMessage(string method) => EngineLoop.Send(this, method);
-
-        public static GameObject Find(string name)
-        {
-            foreach (var go in EngineLoop.AllGameObjects())
-                if (go.activeInHierarchy && go.name == name) return go;
-            return null;
-        }
     }
 
     public class Component : Object
@@ -175,7 +156,6 @@ namespace UnityEngine
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public Component GetComponent(Type type) => gameObject.GetComponent(type);
         public T[] GetComponents<T>() => gameObject.GetComponents<T>();
-        public T GetComponentInChildren<T>() => transform.GetComponentInChildren<T>();
         public T[] GetComponentsInChildren<T>() => transform.GetComponentsInChildren<T>();
         public bool CompareTag(string t) => gameObject.tag == t;
     }
@@ -223,7 +203,6 @@ namespace UnityEngine
             foreach (var c in coroutines) c.stopped = true;
             coroutines.Clear();
         }
-        public static void print(object message) => Debug.Log(message);
     }
 
     public class YieldInstruction { }

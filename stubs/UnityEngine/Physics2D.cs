@@ -8,12 +8,10 @@ using System.Linq;
 namespace UnityEngine
 {
     public enum RigidbodyType2D { Dynamic, Kinematic, Static }
-    public enum ForceMode2D { Force, Impulse }
 
     public class PhysicsMaterial2D : Object
     {
         public float bounciness;
-        public float friction = 0.4f;
     }
 
     public class Rigidbody2D : Component
@@ -26,15 +24,12 @@ namespace UnityEngine
         [NonSerialized] internal bool sleeping;
         [NonSerialized] internal Vector2? pendingMove;
 
-        public bool isKinematic { get => bodyType == RigidbodyType2D.Kinematic; set => bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; }
         public Vector2 velocity { get => velocityValue; set { velocityValue = value; sleeping = false; } }
         public Vector2 position => transform.position;
 
         public void MovePosition(Vector2 target) => pendingMove = target;
         public void Sleep() => sleeping = true;
         public void WakeUp() => sleeping = false;
-        public bool IsSleeping() => sleeping;
-        public void AddForce(Vector2 force) { if (bodyType == RigidbodyType2D.Dynamic) velocity += force / mass * Time.fixedDeltaTime; }
 
         // Torque over a disc's inertia; a body without a circle counts as a disc of radius 1.
         public void AddTorque(float torque)
@@ -91,8 +86,6 @@ namespace UnityEngine
             }
         }
         internal float Bounciness => sharedMaterial != null ? sharedMaterial.bounciness : 0f;
-
-        public bool OverlapPoint(Vector2 point) => Physics2D.Contains(this, point);
     }
 
     public class CircleCollider2D : Collider2D
@@ -113,21 +106,10 @@ namespace UnityEngine
         }
     }
 
-    public class ContactPoint2D
-    {
-        public Vector2 point;
-        public Vector2 normal;
-    }
-
     public class Collision2D
     {
         public Collider2D collider;
-        public Collider2D otherCollider;
-        public Rigidbody2D rigidbody;
-        public Vector2 relativeVelocity;
-        public ContactPoint2D[] contacts;
         public GameObject gameObject => collider.gameObject;
-        public Transform transform => collider.transform;
     }
 
     public static class Physics2D
@@ -188,21 +170,10 @@ namespace UnityEngine
                 }
                 else
                 {
-                    EngineLoop.Send(a.gameObjectRef, "OnCollisionEnter2D", Collision(a, b));
-                    if (!b.destroyed && !a.destroyed) EngineLoop.Send(b.gameObjectRef, "OnCollisionEnter2D", Collision(b, a));
+                    EngineLoop.Send(a.gameObjectRef, "OnCollisionEnter2D", new Collision2D { collider = b });
+                    if (!b.destroyed && !a.destroyed) EngineLoop.Send(b.gameObjectRef, "OnCollisionEnter2D", new Collision2D { collider = a });
                 }
             }
-        }
-
-        static Collision2D Collision(Collider2D self, Collider2D other)
-        {
-            Rigidbody2D rs = self.attachedRigidbody, ro = other.attachedRigidbody;
-            Vector2 vs = rs != null ? rs.velocity : Vector2.zero, vo = ro != null ? ro.velocity : Vector2.zero;
-            return new Collision2D
-            {
-                collider = other, otherCollider = self, rigidbody = ro, relativeVelocity = vo - vs,
-                contacts = new[] { new ContactPoint2D { point = (self.Center + other.Center) / 2, normal = (self.Center - other.Center).normalized } }
-            };
         }
 
         // A dynamic body against a static or kinematic collider: pushed out along the normal (from
@@ -234,14 +205,14 @@ namespace UnityEngine
         // Normal points from b to a.
         static bool Overlap(Collider2D a, Collider2D b, out Vector2 normal, out float depth)
         {
-            normal = Vector2.up;
+            normal = new Vector2(0, 1);
             depth = 0;
             if (a is CircleCollider2D ca && b is CircleCollider2D cb)
             {
                 Vector2 d = ca.Center - cb.Center;
                 float dist = d.magnitude, r = ca.WorldRadius + cb.WorldRadius;
                 if (dist >= r) return false;
-                normal = dist > 1e-5f ? d / dist : Vector2.up;
+                normal = dist > 1e-5f ? d / dist : new Vector2(0, 1);
                 depth = r - dist;
                 return true;
             }

@@ -24,8 +24,6 @@ namespace UnityEngine
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture, rect = rect };
     }
 
-    public class Material : Object { }
-
     public class MaterialPropertyBlock
     {
         internal readonly Dictionary<string, object> values = new Dictionary<string, object>();
@@ -66,7 +64,6 @@ namespace UnityEngine
                     if (r.destroyed) continue;
                     bool visible = r.isVisible;
                     if (r.wasVisible && !visible) EngineLoop.Send(go, "OnBecameInvisible");
-                    else if (!r.wasVisible && visible) EngineLoop.Send(go, "OnBecameVisible");
                     r.wasVisible = visible;
                 }
         }
@@ -76,7 +73,6 @@ namespace UnityEngine
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public bool flipX;
     }
 
     public class Canvas : Behaviour { }
@@ -93,9 +89,6 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public bool loop;
-        public bool playOnAwake;
-        public float volume = 1f;
-        public bool mute;
         [NonSerialized] float playingUntil = -1f;
         [NonSerialized] bool looping;
 

@@ -5,8 +5,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum Space { World, Self }
-
     public class Transform : Component, IEnumerable
     {
         internal Transform parentRef;
@@ -59,19 +57,6 @@ namespace UnityEngine
             return current;
         }
 
-        public new T GetComponentInChildren<T>()
-        {
-            if (!gameObjectRef.activeInHierarchy) return default;
-            var own = gameObjectRef.GetComponent<T>();
-            if (own != null) return own;
-            foreach (var c in children)
-            {
-                var found = c.GetComponentInChildren<T>();
-                if (found != null) return found;
-            }
-            return default;
-        }
-
         public new T[] GetComponentsInChildren<T>()
         {
             var list = new List<T>();
@@ -107,16 +92,6 @@ namespace UnityEngine
             get => parentRef == null ? localRotationValue : parentRef.rotation * localRotationValue;
             set => localRotationValue = parentRef == null ? value : Quaternion.Inverse(parentRef.rotation) * value;
         }
-        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-        public Vector3 up => rotation * Vector3.up;
-
-        public void Rotate(Vector3 eulers) => Rotate(eulers, Space.Self);
-        public void Rotate(Vector3 eulers, Space relativeTo)
-        {
-            Quaternion q = Quaternion.Euler(eulers);
-            if (relativeTo == Space.Self) localRotationValue = localRotationValue * q;
-            else rotation = q * rotation;
-        }
-        public void Translate(Vector3 delta) => position += delta;
+        public void Rotate(Vector3 eulers) => localRotationValue = localRotationValue * Quaternion.Euler(eulers);
     }
 }
