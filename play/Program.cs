@@ -71,9 +71,11 @@ public static class Program
     static IEnumerable<T> Active<T>() where T : Component =>
         EngineLoop.AllGameObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<T>());
 
+    static IEnumerable<Button> Clickable() => Active<Button>().Where(b => b.enabled && b.interactable);
+
     static string Click(string path, int k)
     {
-        var buttons = Active<Button>().Where(b => b.enabled && b.interactable && ("/" + PathOf(b.transform)).EndsWith("/" + path)).ToList();
+        var buttons = Clickable().Where(b => ("/" + PathOf(b.transform)).EndsWith("/" + path)).ToList();
         if (k < 1 || buttons.Count < k) return "no button " + path + (k > 1 ? " " + k : "");
         try { buttons[k - 1].onClick.Invoke(); }
         catch (Exception e) { Debug.LogException(e); }
@@ -93,7 +95,7 @@ public static class Program
         var sb = new StringBuilder();
         foreach (var t in Active<Text>().Where(t => t.enabled && t.text.Length > 0))
             sb.AppendLine("text " + PathOf(t.transform) + OffScreen(t) + ": " + t.text);
-        foreach (var b in Active<Button>().Where(b => b.enabled && b.interactable))
+        foreach (var b in Clickable())
             sb.AppendLine("button " + PathOf(b.transform) + OffScreen(b));
         foreach (var s in Active<Shooter>())
             sb.AppendLine("cannon " + s.transform.position);

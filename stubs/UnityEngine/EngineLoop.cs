@@ -11,7 +11,6 @@ namespace UnityEngine
     public static class EngineLoop
     {
         public const float FrameTime = 1f / 60f;
-        internal static readonly List<GameObject> roots = new List<GameObject>();
         static readonly List<GameObject> all = new List<GameObject>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static readonly List<Object> destroyQueue = new List<Object>();
@@ -27,7 +26,6 @@ namespace UnityEngine
         internal static void Register(GameObject go)
         {
             all.Add(go);
-            roots.Add(go);
             if (loading) loadedObjects.Add(go);
         }
 
@@ -37,7 +35,7 @@ namespace UnityEngine
         public static void Reset()
         {
             foreach (var go in all) go.destroyed = true;
-            all.Clear(); roots.Clear(); coroutines.Clear(); destroyQueue.Clear(); timedDestroys.Clear(); loadedObjects.Clear();
+            all.Clear(); coroutines.Clear(); destroyQueue.Clear(); timedDestroys.Clear(); loadedObjects.Clear();
             loading = false;
             fixedAccumulator = 0;
             Time.Reset();
@@ -133,7 +131,7 @@ namespace UnityEngine
         public static void Send(GameObject go, string method, params object[] args)
         {
             foreach (var c in go.components.ToArray())
-                if (c is MonoBehaviour mb && !mb.destroyed && mb.isActiveAndEnabled) Call(mb, method, args);
+                if (c is MonoBehaviour mb && mb.isActiveAndEnabled) Call(mb, method, args);
         }
 
         // Sends a message to every enabled behaviour of every active object, as Unity does with
@@ -144,15 +142,12 @@ namespace UnityEngine
                 if (go.activeInHierarchy) Send(go, method, args);
         }
 
-        static MonoBehaviour[] Behaviours() =>
-            AllGameObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<MonoBehaviour>())
-                .Where(b => b.isActiveAndEnabled).ToArray();
-
         static void RunStarts()
         {
             for (int guard = 0; guard < 10; guard++)
             {
-                var pending = Behaviours().Where(b => !b.started).ToArray();
+                var pending = AllGameObjects().SelectMany(g => g.components.OfType<MonoBehaviour>())
+                    .Where(b => b.isActiveAndEnabled && !b.started).ToArray();
                 if (pending.Length == 0) return;
                 foreach (var b in pending)
                     if (!b.started && b.isActiveAndEnabled)
@@ -174,17 +169,17 @@ namespace UnityEngine
             {
                 fixedAccumulator -= Time.fixedDeltaTime;
                 Time.inFixedStep = true;
-                foreach (var b in Behaviours()) if (b.isActiveAndEnabled) Call(b, "FixedUpdate");
+                Broadcast("FixedUpdate");
                 Physics2D.Step(Time.fixedDeltaTime);
                 Time.inFixedStep = false;
             }
             if (Input.GetMouseButtonDown(0)) Physics2D.SendMouseDown(Input.mousePosition);
             RunStarts();
-            foreach (var b in Behaviours()) if (b.isActiveAndEnabled) Call(b, "Update");
+            Broadcast("Update");
             foreach (var c in coroutines.ToArray()) c.Tick();
             coroutines.RemoveAll(c => c.Finished);
             afterUpdate?.Invoke();
-            foreach (var b in Behaviours()) if (b.isActiveAndEnabled) Call(b, "LateUpdate");
+            Broadcast("LateUpdate");
             foreach (var t in timedDestroys.Where(t => t.Key <= Time.time).ToArray())
             {
                 timedDestroys.Remove(t);
@@ -192,7 +187,7 @@ namespace UnityEngine
             }
             Renderer.UpdateVisibility();
             GUI.labels.Clear();
-            foreach (var b in Behaviours()) if (b.isActiveAndEnabled) Call(b, "OnGUI");
+            Broadcast("OnGUI");
             EndOfFrame();
         }
 
@@ -216,7 +211,7 @@ namespace UnityEngine
                 {
                     string scene = SceneManagement.SceneManager.pendingLoad;
                     SceneManagement.SceneManager.pendingLoad = null;
-                    DestroyNow(roots.Where(r => !r.keepOnLoad).Cast<Object>().ToList());
+                    DestroyNow(AllGameObjects().Where(g => g.transform.parentRef == null && !g.keepOnLoad).Cast<Object>().ToList());
                     SceneManagement.SceneManager.Build(scene);
                 }
                 else return;
@@ -240,15 +235,13 @@ namespace UnityEngine
             }
             foreach (var go in gameObjects) go.dying = true;
             foreach (var c in comps) c.dying = true;
-            foreach (var go in gameObjects)
-                if (go.activeInHierarchy)
-                    foreach (var mb in go.components.OfType<MonoBehaviour>()) { mb.StopAllCoroutines(); DisableBehaviour(mb); }
-            foreach (var c in comps)
-                if (c is MonoBehaviour mb) { mb.StopAllCoroutines(); if (c.gameObjectRef.activeInHierarchy) DisableBehaviour(mb); }
-            foreach (var go in gameObjects)
-                foreach (var mb in go.components.OfType<MonoBehaviour>()) if (mb.awoken) Call(mb, "OnDestroy");
-            foreach (var c in comps)
-                if (c is MonoBehaviour mb && mb.awoken) Call(mb, "OnDestroy");
+            var behaviours = gameObjects.SelectMany(g => g.components).Concat(comps).OfType<MonoBehaviour>().ToList();
+            foreach (var mb in behaviours)
+            {
+                mb.StopAllCoroutines();
+                if (mb.gameObjectRef.activeInHierarchy) DisableBehaviour(mb);
+            }
+            foreach (var mb in behaviours) if (mb.awoken) Call(mb, "OnDestroy");
             foreach (var c in comps)
             {
                 c.destroyed = true;
@@ -259,7 +252,6 @@ namespace UnityEngine
                 foreach (var c in go.components) c.destroyed = true;
                 var t = go.transform;
                 if (t.parentRef != null && !t.parentRef.gameObjectRef.dying) t.parentRef.children.Remove(t);
-                roots.Remove(go);
                 all.Remove(go);
                 go.destroyed = true;
             }

@@ -25,10 +25,8 @@ namespace UnityEngine
             Vector3 world = position;
             bool wasActive = gameObjectRef.activeInHierarchy;
             if (parentRef != null) parentRef.children.Remove(this);
-            else EngineLoop.roots.Remove(gameObjectRef);
             parentRef = p;
             if (p != null) p.children.Add(this);
-            else EngineLoop.roots.Add(gameObjectRef);
             if (worldPositionStays) position = world;
             bool isActive = gameObjectRef.activeInHierarchy;
             if (!EngineLoop.loading)
