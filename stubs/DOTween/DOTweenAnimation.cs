@@ -72,18 +72,10 @@ namespace DG.Tweening
             return true;
         }
 
-        void ForAll(Action<Tween> act)
-        {
-            if (Ready()) DOTween.ForTarget(gameObject, false, null, act);
-        }
-
         public void DOPlay() { if (Ready()) DOTween.Play(gameObject); }
         public void DOPlayBackwards() { if (Ready()) DOTween.PlayBackwards(gameObject); }
-        public void DOPlayForward() => ForAll(t => t.PlayForward());
         public void DORestart(bool fromHere = false) { if (Ready()) DOTween.Restart(gameObject); }
         public void DORewind() { if (Ready()) DOTween.Rewind(gameObject); }
-        public void DOComplete() => ForAll(t => t.Complete());
-        public void DOKill() => ForAll(t => t.Kill());
         public void DOPlayById(string id) { if (Ready()) DOTween.Play(gameObject, id); }
         public void DORestartById(string id) { if (Ready()) DOTween.Restart(gameObject, id); }
 

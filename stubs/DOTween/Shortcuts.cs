@@ -19,17 +19,11 @@ namespace DG.Tweening
         public static Tweener DOMove(this Transform t, Vector3 endValue, float duration, bool snapping = false) =>
             Make(t, () => t.position, v => t.position = Snap(v, snapping), endValue, duration, Lerps.V3);
 
-        public static Tweener DOMoveX(this Transform t, float endValue, float duration, bool snapping = false) =>
-            Make(t, () => t.position.x, x => { var p = t.position; p.x = Snap(x, snapping); t.position = p; }, endValue, duration, Lerps.F);
-
         public static Tweener DOMoveY(this Transform t, float endValue, float duration, bool snapping = false) =>
             Make(t, () => t.position.y, y => { var p = t.position; p.y = Snap(y, snapping); t.position = p; }, endValue, duration, Lerps.F);
 
         public static Tweener DOScale(this Transform t, Vector3 endValue, float duration) =>
             Make(t, () => t.localScale, v => t.localScale = v, endValue, duration, Lerps.V3);
-
-        public static Tweener DOScale(this Transform t, float endValue, float duration) =>
-            t.DOScale(new Vector3(endValue, endValue, endValue), duration);
 
         public static Tweener DOScaleY(this Transform t, float endValue, float duration) =>
             Make(t, () => t.localScale.y, y => { var s = t.localScale; s.y = y; t.localScale = s; }, endValue, duration, Lerps.F);

@@ -23,8 +23,6 @@ namespace DG.Tweening
         InQuart, OutQuart, InOutQuart, InBack, OutBack
     }
 
-    public enum LoopType { Restart, Yoyo, Incremental }
-
     public abstract class Tween
     {
         public object id;
@@ -407,8 +405,6 @@ namespace DG.Tweening
         { if (t != null) t.ease = ease; return t; }
         public static T SetLoops<T>(this T t, int loops) where T : Tween
         { if (t != null) t.loops = loops < 0 ? -1 : Math.Max(1, loops); return t; }
-        // Only LoopType.Restart is played; the other types replay from the start as well.
-        public static T SetLoops<T>(this T t, int loops, LoopType loopType) where T : Tween => t.SetLoops(loops);
 
         public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween
         { if (t != null) t.unscaled = isIndependentUpdate; return t; }
@@ -436,13 +432,6 @@ namespace DG.Tweening
 
         public static T Play<T>(this T t) where T : Tween { if (Controllable(t)) t.paused = false; return t; }
         public static T Pause<T>(this T t) where T : Tween { if (Controllable(t)) t.paused = true; return t; }
-
-        public static void PlayForward(this Tween t)
-        {
-            if (!Controllable(t)) return;
-            t.backwards = false;
-            t.paused = false;
-        }
 
         // Goes back toward position 0 and stops there, paused.
         public static void PlayBackwards(this Tween t)
@@ -484,6 +473,5 @@ namespace DG.Tweening
 
         public static bool IsPlaying(this Tween t) => t != null && t.active && !t.paused && !t.complete;
         public static bool IsComplete(this Tween t) => t != null && t.active && t.complete;
-        public static bool IsActive(this Tween t) => t != null && t.active;
     }
 }
