@@ -16,7 +16,8 @@ static class Game
 {
     public static string Dir;
 
-    public static void Launch(GameSaveData save = null, string dir = null, bool keepRemote = false)
+    public static void Launch(GameSaveData save = null, string dir = null, bool keepRemote = false,
+        NetworkReachability network = NetworkReachability.ReachableViaLocalAreaNetwork)
     {
         EngineLoop.Reset();
         DOTween.KillAll();
@@ -32,7 +33,7 @@ static class Game
         InAppPurchaseNumber.Coin5 = 500000;
         if (!keepRemote) RemoteSettings.Clear();
         ShowAdPlacementContent.result = ShowResult.Finished;
-        Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        Application.internetReachability = network;
         UnityEngine.Random.InitState(7);
         Dir = dir ?? Directory.CreateTempSubdirectory().FullName;
         if (save != null) WriteSave(save);
@@ -86,5 +87,6 @@ static class Game
         return ball;
     }
 
-    public static int Bullets() => EngineLoop.AllGameObjects().Count(g => g.activeInHierarchy && g.GetComponent<BulletPhysic>() != null);
+    public static BulletPhysic[] Bullets() =>
+        EngineLoop.AllGameObjects().Where(g => g.activeInHierarchy).Select(g => g.GetComponent<BulletPhysic>()).Where(b => b != null).ToArray();
 }

@@ -57,7 +57,7 @@ public class JobTests
         Game.Do("tap 540 960;down 1070 900");
         Game.Run(1);
         Assert.Equal(Helper.GetRightPoint() - Game.Stage.shooter.usingBody.bodyWidth, Game.Stage.shooter.transform.position.x, 1);
-        Assert.True(Game.Bullets() >= 3);
+        Assert.True(Game.Bullets().Length >= 3);
         Game.Do("up");
         Game.Run(1.1f);
         Assert.Equal(0.4f, Time.timeScale, 2);

@@ -58,14 +58,8 @@ public class RuleTests
         Game.Launch(save);
         Assert.Equal(180, Game.Stage.rewardCoinPanel.RewardCoinNum);
 
-        Application.internetReachability = NetworkReachability.NotReachable;
         save.timeRecord = Helper.GetLocalTime() - 20000;
-        Game.WriteSave(save);
-        EngineLoop.Reset();
-        GameData.instance = null;
-        typeof(GameData).GetField("isInited", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-        Program.Start(Game.Dir);
-        Game.Run(0.5f);
+        Game.Launch(save, network: NetworkReachability.NotReachable);
         Assert.True(Game.Active("RewardCoinPanelOffline"));
         Assert.False(Game.Active("RewardCoinPanel"));
         Assert.Null(Game.Find("RewardCoinPanelOffline/DoubleBtn"));
@@ -172,9 +166,9 @@ public class RuleTests
         Game.Launch(save);
         Game.Do("tap 540 960");
         Game.Run(0.5f);
-        int before = Game.Bullets();
+        int before = Game.Bullets().Length;
         typeof(GameStage).GetMethod("ShootWork", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Game.Stage, null);
-        var volley = EngineLoop.AllGameObjects().Select(g => g.GetComponent<BulletPhysic>()).Where(b => b != null && b.gameObject.activeSelf).Skip(before).ToList();
+        var volley = Game.Bullets().Skip(before).ToList();
         Assert.Equal(5, volley.Count);
         Assert.Equal(volley.Count, volley.Select(b => b.GetComponent<Rigidbody2D>().velocity.x).Distinct().Count());
 
@@ -192,8 +186,7 @@ public class RuleTests
         Game.Do("down 540 900");
         Game.Run(0.4f);
         Assert.Same(target, Game.Stage.trackingBall);
-        Assert.Contains(EngineLoop.AllGameObjects().Select(g => g.GetComponent<BulletPhysic>()).Where(b => b != null && b.gameObject.activeSelf),
-            b => b.GetComponent<Rigidbody2D>().velocity.x > 100);
+        Assert.Contains(Game.Bullets(), b => b.GetComponent<Rigidbody2D>().velocity.x > 100);
     }
 
     [Fact]
