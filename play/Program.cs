@@ -6,6 +6,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -34,6 +35,11 @@ public static class Program
     {
         Directory.CreateDirectory(saveDir);
         Application.persistentDataPath = saveDir;
+        // The remote settings server's answer, when the save folder holds one.
+        string settings = Path.Combine(saveDir, "remote-settings.json");
+        if (File.Exists(settings))
+            foreach (var pair in JObject.Parse(File.ReadAllText(settings)))
+                RemoteSettings.Set(pair.Key, ((JValue)pair.Value).Value);
         GamePlayScene.Load();
     }
 
@@ -42,6 +48,12 @@ public static class Program
     {
         string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
         if (words.Length == 0) return "";
+        try { return Command(words); }
+        catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is OverflowException) { return Help; }
+    }
+
+    static string Command(string[] words)
+    {
         float Arg(int i) => float.Parse(words[i], CultureInfo.InvariantCulture);
         switch (words[0])
         {
@@ -89,7 +101,8 @@ public static class Program
         return p.x < 0 || p.x > Screen.width || p.y < 0 || p.y > Screen.height ? " (off screen)" : "";
     }
 
-    // The screen in words: texts, clickable buttons, the cannon, balls, coins and the GUI labels.
+    // The screen in words: texts, clickable buttons, the cannon, balls, coins, the Canvas's images,
+    // the sounds playing and the GUI labels.
     public static string Show()
     {
         var sb = new StringBuilder();
@@ -98,11 +111,17 @@ public static class Program
         foreach (var b in Clickable())
             sb.AppendLine("button " + PathOf(b.transform) + OffScreen(b));
         foreach (var s in Active<Shooter>())
-            sb.AppendLine("cannon " + s.transform.position);
+            sb.AppendLine("cannon " + (s.usingBody != null ? s.usingBody.name + " " : "") + s.transform.position);
         foreach (var b in Active<Ball>())
             sb.AppendLine("ball " + b.transform.position + " size " + b.size + " life " + b.Life);
         foreach (var c in Active<DropCoin>())
             sb.AppendLine("coin " + c.transform.position + " value " + c.CoinNum);
+        var images = Active<Image>().Where(i => i.enabled).Select(i => (i.transform, i.sprite))
+            .Concat(Active<SpriteRenderer>().Where(r => r.enabled).Select(r => (r.transform, r.sprite)));
+        foreach (var (t, sprite) in images.Where(i => i.sprite != null && PathOf(i.transform).StartsWith("Canvas/")))
+            sb.AppendLine("image " + PathOf(t) + ": " + sprite.name);
+        foreach (var source in Active<AudioSource>().Where(a => a.isPlaying && a.clip != null))
+            sb.AppendLine("sound " + PathOf(source.transform) + ": " + source.clip.name);
         foreach (var label in GUI.labels)
             sb.AppendLine("label " + label);
         sb.Append("time scale " + Time.timeScale.ToString("0.##", CultureInfo.InvariantCulture));

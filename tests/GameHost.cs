@@ -16,7 +16,7 @@ static class Game
 {
     public static string Dir;
 
-    public static void Launch(GameSaveData save = null, string dir = null, bool keepRemote = false,
+    public static void Launch(GameSaveData save = null, string dir = null,
         NetworkReachability network = NetworkReachability.ReachableViaLocalAreaNetwork)
     {
         EngineLoop.Reset();
@@ -31,7 +31,7 @@ static class Game
         InAppPurchaseNumber.Coin3 = 50000;
         InAppPurchaseNumber.Coin4 = 150000;
         InAppPurchaseNumber.Coin5 = 500000;
-        if (!keepRemote) RemoteSettings.Clear();
+        RemoteSettings.Clear();
         ShowAdPlacementContent.result = ShowResult.Finished;
         Application.internetReachability = network;
         UnityEngine.Random.InitState(7);

@@ -244,7 +244,7 @@ public class JobTests
         Game.Do("click VideoIntroPanel(Clone)/CloseBtn;wait 0.6;click WeaponPanel/CloseBtn;wait 0.5");
         Assert.True(intro == null);
         Assert.False(Game.Active("WeaponPanel"));
-        Assert.Same(Game.Stage.shooter.bodyArr[1], Game.Stage.shooter.usingBody);
+        Assert.Contains("cannon Body1 ", Game.Do("show"));
         Assert.Same(Game.Stage.bulletInstance.bulletSpArr[1].GetComponent<SpriteRenderer>(), Game.Stage.bulletInstance.usedSP);
         Assert.Empty(Debug.exceptions);
     }
@@ -259,7 +259,7 @@ public class JobTests
         Game.Do("click buyBtn 2");
         Assert.Equal(500, Game.Save.coinNum);
         Assert.Equal(2, Game.Save.chooseSkin);
-        Assert.Equal("bg2", Game.Stage.bg.sprite.name);
+        Assert.Contains("image Canvas/BG: bg2", Game.Do("show"));
         Game.Run(1.1f);
         Assert.Equal("500", Game.Text("CoinTx"));
         Game.Do("click selectBtn");
@@ -318,8 +318,11 @@ public class JobTests
         Assert.False(Game.Save.isVibrate);
         Assert.False(Game.Stage.vibrateIcon.activeSelf);
         Assert.Contains("Vibrate", Game.Printed("click VibrateBtn"));
+        Assert.Contains("SoundIcon: SoundIcon", Game.Do("show"));
+        Assert.Contains("sound GameStage: menu", Game.Do("show"));
         Game.Do("click SoundBtn");
-        Assert.False(Game.Stage.startBG.isPlaying);
+        Assert.DoesNotContain("SoundIcon", Game.Do("show"));
+        Assert.DoesNotContain("sound GameStage", Game.Do("show"));
         Helper.GD().audioSourcePlayer.PlayWithName("btn");
         Assert.False(Helper.GD().audioSourcePlayer.audioSource.isPlaying);
         Game.Do("click SoundBtn");
@@ -333,13 +336,10 @@ public class JobTests
     [Fact]
     public void RemoteSettingsReplaceTheDefaultsWhenSet()
     {
-        RemoteSettings.Clear();
-        RemoteSettings.Set("Coin_1", 5000);
-        RemoteSettings.Set("Coin_2", -5);
-        RemoteSettings.Set("BallLifeIncrease", 2f);
-        RemoteSettings.Set("dropCoinRate", 0.1f);
-        RemoteSettings.Set("CoinName_1", "Handful");
-        Game.Launch(new GameSaveData(), keepRemote: true);
+        string dir = Directory.CreateTempSubdirectory().FullName;
+        File.WriteAllText(Path.Combine(dir, "remote-settings.json"),
+            "{\"Coin_1\": 5000, \"Coin_2\": -5, \"BallLifeIncrease\": 2, \"dropCoinRate\": 0.1, \"CoinName_1\": \"Handful\"}");
+        Game.Launch(new GameSaveData(), dir);
         Assert.Equal(5000, InAppPurchaseNumber.Coin1);
         Assert.Equal(20000, InAppPurchaseNumber.Coin2);
         Assert.Equal(2f, Helper.GD().ballLifeIncreaseValue);

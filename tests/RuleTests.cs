@@ -292,4 +292,15 @@ public class RuleTests
         Assert.True(body.velocity.y > 0);
         Assert.Contains(EngineLoop.AllGameObjects(), g => g.name == "BallBounceParticle(Clone)");
     }
+
+    [Fact]
+    public void AMistypedCommandPrintsTheHelpAndTheGameGoesOn()
+    {
+        Game.Launch(new GameSaveData());
+        Assert.Equal(Program.Help, Game.Do("wait"));
+        Assert.Equal(Program.Help, Game.Do("wait abc"));
+        Assert.Equal(Program.Help, Game.Do("tap 5"));
+        Assert.Equal(Program.Help, Game.Do("click SoundBtn x"));
+        Assert.Contains("time scale 1", Game.Do("show"));
+    }
 }
