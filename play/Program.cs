@@ -118,8 +118,8 @@ public static class Program
             sb.AppendLine("coin " + c.transform.position + " value " + c.CoinNum);
         var images = Active<Image>().Where(i => i.enabled).Select(i => (i.transform, i.sprite))
             .Concat(Active<SpriteRenderer>().Where(r => r.enabled).Select(r => (r.transform, r.sprite)));
-        foreach (var (t, sprite) in images.Where(i => i.sprite != null && PathOf(i.transform).StartsWith("Canvas/")))
-            sb.AppendLine("image " + PathOf(t) + ": " + sprite.name);
+        foreach (var (path, sprite) in images.Where(i => i.sprite != null).Select(i => (PathOf(i.transform), i.sprite)))
+            if (path.StartsWith("Canvas/", StringComparison.Ordinal)) sb.AppendLine("image " + path + ": " + sprite.name);
         foreach (var source in Active<AudioSource>().Where(a => a.isPlaying && a.clip != null))
             sb.AppendLine("sound " + PathOf(source.transform) + ": " + source.clip.name);
         foreach (var label in GUI.labels)

@@ -318,11 +318,12 @@ public class JobTests
         Assert.False(Game.Save.isVibrate);
         Assert.False(Game.Stage.vibrateIcon.activeSelf);
         Assert.Contains("Vibrate", Game.Printed("click VibrateBtn"));
-        Assert.Contains("SoundIcon: SoundIcon", Game.Do("show"));
-        Assert.Contains("sound GameStage: menu", Game.Do("show"));
-        Game.Do("click SoundBtn");
-        Assert.DoesNotContain("SoundIcon", Game.Do("show"));
-        Assert.DoesNotContain("sound GameStage", Game.Do("show"));
+        string shown = Game.Do("show");
+        Assert.Contains("SoundIcon: SoundIcon", shown);
+        Assert.Contains("sound GameStage: menu", shown);
+        shown = Game.Do("click SoundBtn;show");
+        Assert.DoesNotContain("SoundIcon", shown);
+        Assert.DoesNotContain("sound GameStage", shown);
         Helper.GD().audioSourcePlayer.PlayWithName("btn");
         Assert.False(Helper.GD().audioSourcePlayer.audioSource.isPlaying);
         Game.Do("click SoundBtn");
