@@ -61,7 +61,7 @@ public class GuideVideoPlayer : MonoBehaviour
             }
             image.texture = videoPlayer.texture;
             videoPlayer.Play();
-            // Disabling the component ends this wait, and the check below then stops the loop.
+            // Disabling the component stops this coroutine (OnDisable); OnEnable starts a new one.
             while (videoPlayer.isPlaying && enabled)
             {
 
@@ -81,6 +81,7 @@ public class GuideVideoPlayer : MonoBehaviour
     void OnDisable()
     {
         isClose = true;
+        StopAllCoroutines();
     }
     // Update is called once per frame
     void Update()

@@ -42,6 +42,12 @@ public class Shooter : MonoBehaviour
     IEnumerator SetShooterBody()
     {
         yield return new WaitUntil(() =>  Helper.GD() != null);
+        // The recoil belongs to the old body: it ends there and is built again for the new one.
+        if (shootEffectSe != null)
+        {
+            shootEffectSe.Kill(true);
+            shootEffectSe = null;
+        }
         foreach (var body in bodyArr)
         {
             body.gameObject.SetActive(false);
@@ -75,8 +81,8 @@ public class Shooter : MonoBehaviour
             shootSpark.SetActive(false);
         });
        
-        // Built once and kept alive so it can restart. It uses the body current at creation, so
-        // switching bodies later still shakes the first cannon.
+        // Built once per body and kept alive so it can restart; SetShooterBody drops it when the
+        // body changes.
         if (shootEffectSe == null)
         {
             shootEffectSe = DOTween.Sequence();

@@ -64,6 +64,13 @@ public class JobTests
         Game.Do("down 540 900");
         Game.Run(1.1f);
         Assert.Equal(1f, Time.timeScale, 2);
+        // A body chosen after the first shots takes the recoil.
+        Game.Save.chooseShooter = 1;
+        Game.Stage.shooter.RefreshShooterBody();
+        var cannon = Game.Stage.shooter.bodyArr[1].cannon.transform;
+        float restY = cannon.position.y, lowest = restY;
+        for (int i = 0; i < 30; i++) { Game.Run(1 / 60f); lowest = Mathf.Min(lowest, cannon.position.y); }
+        Assert.True(lowest < restY);
     }
 
     [Fact]
@@ -235,8 +242,15 @@ public class JobTests
         Assert.Equal("Select", Game.Text("Weapon0/SelectBtn/Text (1)"));
         Game.Do("click Weapon2/BuyBtn");
         Assert.Equal(40000, Game.Save.coinNum);
-        Game.Do("click Weapon2/VideoBtn;wait 0.5");
+        Game.Do("click Weapon2/VideoBtn");
         var intro = Object.FindObjectOfType<VideoIntroPanel>();
+        // Turned off and on while the clip prepares, the player keeps one loop: one start per 4 s clip.
+        intro.videoPlayer.enabled = false;
+        intro.videoPlayer.enabled = true;
+        int starts = 0;
+        intro.videoPlayer.prepareCompleted += () => starts++;
+        Game.Run(0.5f);
+        Assert.Equal(1, starts);
         Assert.Equal(2, intro.weaponIndex);
         Assert.NotNull(intro.videoPlayer.image.texture);
         Game.Run(5);
